@@ -349,7 +349,7 @@ namespace UnityEngine
 
         internal static bool Serialized(FieldInfo f)
         {
-            return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly;
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly;
         }
 
         private static bool PlainSerializable(System.Type t)

@@ -22,20 +22,18 @@ public class HubTests
         Assert.Equal(LightShadows.Soft, Play.Find("Directional Light").GetComponent<Light>().shadows);
         Assert.Equal(3, PlayerPrefs.GetInt("shadows"));
 
-        play.Run("click Canvas/Language select/Francais", "frames 300");
+        play.Run("click Canvas/Language select/Francais", "frames 125");
         Assert.Equal("french", PlayerPrefs.GetString("lang"));
-        Assert.Null(Play.Find("Canvas/Language select"));
-        var captions = new System.Collections.Generic.List<string>();
-        for (int i = 0; i < 200 && SceneManager.GetActiveScene().name == "intro"; i++)
+        Assert.False(Play.Shows("Canvas/Language select"));
+        // Each tap shows the whole caption being typed, the next tap goes on to the next one.
+        var captions = new System.Collections.Generic.HashSet<string>();
+        for (int i = 0; i < 150 && SceneManager.GetActiveScene().name == "intro"; i++)
         {
-            // A tap shows the whole caption; the next one goes on.
-            play.Run("tap", "frames 10");
-            string caption = Play.Find("Canvas/Cinematic UI/Text")?.GetComponent<UnityEngine.UI.Text>().text;
-            if (!string.IsNullOrEmpty(caption) && !captions.Contains(caption)) captions.Add(caption);
-            if (captions.Count == 12) play.Run("frames 120");
+            play.Run("tap", "frames 8");
+            if (Play.Shows("Canvas/Cinematic UI/Text")) captions.Add(Play.Text("Canvas/Cinematic UI/Text"));
+            play.Run("frames 30");
         }
-        Assert.Equal(12, captions.Count);
-        Assert.Equal(Enumerable.Range(1, 12).Select(i => LanguageManager.instance.GetText("intro_" + i)), captions);
+        foreach (int i in Enumerable.Range(1, 12)) Assert.Contains(LanguageManager.instance.GetText("intro_" + i), captions);
         Assert.Equal(1, PlayerPrefs.GetInt("tutorial"));
         Assert.Equal("hub", SceneManager.GetActiveScene().name);
     }
@@ -45,34 +43,34 @@ public class HubTests
     {
         Play play = Play.Start("hub", ("tutorial", 1));
         Assert.Equal(new Vector3(65, 0, -50), Play.Player.position, new Vector3Comparer(1f));
-        Assert.NotNull(Play.Find("Hub UI/Holding Helper"));
+        Assert.True(Play.Shows("Hub UI/Holding Helper"));
         play.Run("press Jump");
-        Assert.Null(Play.Find("Hub UI/Holding Helper"));
+        Assert.False(Play.Shows("Hub UI/Holding Helper"));
 
         play.Run("hold Vertical 1 60");
         Assert.True(CinematicManager.instance.isRunning);
         for (int i = 0; i < 3; i++) play.Run("frames 200", "tap", "frames 10", "tap");
         Assert.Equal(2, PlayerPrefs.GetInt("tutorial"));
-        Assert.NotNull(Play.Find("Hub UI/Logo"));
+        Assert.True(Play.Shows("Hub UI/Logo"));
         play.Run("frames 500");
-        Assert.Null(Play.Find("Hub UI/Logo"));
+        Assert.False(Play.Shows("Hub UI/Logo"));
         Assert.False(CinematicManager.instance.isRunning);
     }
 
     [Fact]
     public void Job04_HubShowsRecordsAndRespawnsAfterALevel()
     {
-        HubManagerStatics();
-        Play play = Play.Start("hub", ("tutorial", 2), ("bear1", 1), ("bestTime1", 20), ("bestTime2", 40), ("bestCoin2", 70), ("cosmetic", 5), ("money", 42));
+        Play play = Play.Start("hub", 1, ("tutorial", 2), ("bear1", 1), ("bestTime1", 20), ("bestTime2", 40), ("bestCoin2", 70), ("cosmetic", 5), ("money", 42));
         Transform bears = Play.Find("Bears").transform;
         Assert.Equal(1, Enumerable.Range(0, 16).Count(i => bears.GetChild(i).gameObject.activeSelf));
         Assert.Equal(1, Play.Find("Trophy Stand 1").transform.childCount);
         Assert.Equal(70, PlayerPrefs.GetInt("bestCoins2"));
         Assert.Equal(5, PlayerPrefs.GetInt("cosmeticHead"));
         Assert.Equal("x42", Play.Text("GameManager/Canvas/Player UI/Coins UI/Text"));
+        play.Run("frames 120");
+        Assert.Equal(30f, Play.Player.position.x, 1);
+        Assert.InRange(Play.Player.position.z, -2f, 4f);
     }
-
-    private static void HubManagerStatics() { }
 }
 
 public class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vector3>

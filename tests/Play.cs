@@ -17,14 +17,16 @@ public class Play
     private Play() { session = new Session(output); }
 
     /// <summary>Starts a scene as the program does, after a fresh start with these prefs set.</summary>
-    public static Play Start(string scene, params (string key, int value)[] prefs)
+    public static Play Start(string scene, params (string key, int value)[] prefs) { return Start(scene, 0, prefs); }
+
+    public static Play Start(string scene, byte respawnPoint, params (string key, int value)[] prefs)
     {
         Session.Register();
         Host.Reset(Path.Combine(Path.GetTempPath(), "game-tests"));
         PlayerPrefs.DeleteAll();
         foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
         // Statics that a running game keeps from an earlier session.
-        HubManager.respawnPoint = 0;
+        HubManager.respawnPoint = respawnPoint;
         PlayerController.doubleLife = false;
         CinematicTrigger.alreadyPlayed.Clear();
         AdsManager.adReady = AdsManager.adRunning = AdsManager.coinsDoubled = false;
@@ -45,6 +47,7 @@ public class Play
     }
 
     public static GameObject Find(string path) { return GameObject.Find(path); }
+    public static bool Shows(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
     public static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
     public static Transform Player { get { return PlayerController.playerT; } }
     public static T Field<T>(object target, string name)
