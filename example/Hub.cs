@@ -1,10 +1,12 @@
-// The hub scene. The ground's top is at y = -1; the camera starts behind the player looking
-// along +z, so "hold Vertical 1 N" walks north (+z), "hold Horizontal 1 N" east (+x).
+// The hub scene. The ground's top is at y = -1. The player walks where the camera looks: the
+// camera starts behind the player looking north (+z), "hold Vertical 1 N" walks that way and
+// "hold Vertical -1 N" back; "drag 480 0" turns the camera a quarter right, "drag -480 0" left.
 // The player starts on a hill (top y = 5, x 26..34, z -18.5..-10.5) at (30, 6, -14.5), where the
-// intro cinematic also drops it. North of the hill: the level 1 pad (30, -6), the level 2 pad
-// (38, -6) and the studio (22, -6); past them the respawn points (z = 4). East (38, -14.5): the
-// "Intro" teleport. South (30, -22): Capitalus' sign. The tutorial start is (65, 0, -50), with
-// the tutorial trigger 4 north of it.
+// intro cinematic also drops it. From there: north, the level 1 pad (30, -6) and past it the
+// respawn points (z = 4); north-east ("drag 240 0"), the level 2 pad (40, -4.5); east, the
+// "Intro" teleport (44, -14.5); west, the studio (22, -14.5); south, Capitalus' sign (30, -22).
+// The tutorial start is (65, 0, -50), with the tutorial trigger 4 north of it and the helper's
+// teleport 6 south.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -51,14 +53,14 @@ public static class Hub
         for (int i = 0; i < 16; i++) Build.Obj("Bear " + i, bears, new Vector3(10 + i * 2, -0.5f, 0));
         Transform respawns = Build.Obj("Respawn Points").transform;
         Build.Obj("Level 1 Return", respawns, new Vector3(30, 0, 4));
-        Build.Obj("Level 2 Return", respawns, new Vector3(38, 0, 4));
+        Build.Obj("Level 2 Return", respawns, new Vector3(44, 0, 2));
         Build.Animated(Build.Obj("Intro Camera Travelling", null, new Vector3(30, 10, -30)), "travelling", 8f).enabled = false;
         Build.Obj("tutorial_shicka", null, new Vector3(66, 0, -49));
         Build.Obj("Tutorial Helper", null, new Vector3(65, -100, -50));
 
         for (int level = 1; level <= 2; level++)
         {
-            GameObject pad = Build.Obj("Launch Pad " + level, null, new Vector3(22 + level * 8, -1, -6));
+            GameObject pad = Build.Obj("Launch Pad " + level, null, level == 1 ? new Vector3(30, -1, -6) : new Vector3(40, -1, -4.5f));
             Build.Box(pad, new Vector3(3, 1, 3), true, new Vector3(0, 0.5f, 0));
             pad.AddComponent<LaunchPlateform>().levelID = level;
             Build.Animated(pad, "launch", 4f).enabled = false;
@@ -82,10 +84,10 @@ public static class Hub
         // Capitalus' sign: reading it ends in the shop.
         Sign(new Vector3(30, -1, -22), "shop_1", "Capitalus");
 
-        Teleport intro = Build.Obj("Intro Teleport", null, new Vector3(38, -0.5f, -14.5f)).AddComponent<Teleport>();
-        Build.Box(intro.gameObject, new Vector3(2, 2, 2), true);
-        intro.playerPos = new Vector3(34, 0, -14.5f);
-        intro.cameraPos = new Vector3(34, 2, -20.5f);
+        Teleport intro = Build.Obj("Intro Teleport", null, new Vector3(44, 0, -14.5f)).AddComponent<Teleport>();
+        Build.Box(intro.gameObject, new Vector3(2, 3, 4), true);
+        intro.playerPos = new Vector3(40, 0, -14.5f);
+        intro.cameraPos = new Vector3(34, 2, -14.5f);
         intro.invoke = "Intro";
         Teleport help = Build.Obj("Tutorial Help Teleport", null, new Vector3(65, -0.5f, -56)).AddComponent<Teleport>();
         Build.Box(help.gameObject, new Vector3(2, 2, 2), true);
@@ -110,7 +112,7 @@ public static class Hub
 
     private static void Studio(Build.GameScene scene)
     {
-        GameObject booth = Build.Obj("Studio", null, new Vector3(22, 0, -6));
+        GameObject booth = Build.Obj("Studio", null, new Vector3(22, 0, -14.5f));
         Build.Box(booth, new Vector3(2, 2, 2), true);
         StudioManager studio = booth.AddComponent<StudioManager>();
         studio.rarityColors = new[] { Color.white, Color.blue, Color.yellow };
@@ -143,7 +145,7 @@ public static class Hub
         ItemDisplay(Build.UI("Item", win.transform), false);
         Build.Label("Text", win.transform);
         Build.Button("Close", win.transform, studio.CloseWinTab, "ui_close");
-        Build.Obj("Studio UI Camera", null, new Vector3(22, 1, -3)).AddComponent<Camera>();
+        Build.Obj("Studio UI Camera", null, new Vector3(22, 1, -11)).AddComponent<Camera>();
     }
 
     private static void ItemDisplay(GameObject item, bool locked)

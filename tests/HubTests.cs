@@ -80,3 +80,29 @@ public class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vect
     public bool Equals(Vector3 a, Vector3 b) { return (a - b).magnitude <= tolerance; }
     public int GetHashCode(Vector3 v) { return 0; }
 }
+
+public class LevelSelectTests
+{
+    [Fact]
+    public void Job05_PadOpensTheLevelPanelAndStartLoadsTheLevel()
+    {
+        Play play = Play.Start("hub", ("tutorial", 2), ("bear1", 1), ("bestTime1", 20), ("bestCoins1", 12));
+        play.Run("hold Vertical 1 70", "frames 30");
+        Assert.True(Play.Shows("Hub UI/Start Level"));
+        Assert.False(Play.Shows("GameManager/Canvas/Player UI"));
+        Assert.Equal("ui_level1", Play.Find("Hub UI/Start Level/Title").GetComponent<TranslateUI>().key);
+        Transform row = Play.Find("Hub UI/Start Level/BearInfo Table").transform.GetChild(2);
+        Assert.Equal(new[] { "Rémy", "00:20", "00:25" }, Enumerable.Range(0, 3).Select(i => row.GetChild(i).GetComponent<UnityEngine.UI.Text>().text));
+        Assert.Equal("gold row", row.GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Equal(LanguageManager.instance.GetText("ui_bestcoins") + "12/150", Play.Text("Hub UI/Start Level/Info"));
+
+        play.Run("click Hub UI/Start Level/Cancel");
+        Assert.True(Play.Shows("GameManager/Canvas/Player UI"));
+        Assert.False(Play.Shows("Hub UI/Start Level"));
+
+        play.Run("hold Vertical -1 30", "hold Vertical 1 30", "frames 10", "click Hub UI/Start Level/Start", "frames 260");
+        Assert.Equal("hub", SceneManager.GetActiveScene().name);
+        play.Run("frames 20");
+        Assert.Equal("level_1", SceneManager.GetActiveScene().name);
+    }
+}
