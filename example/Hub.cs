@@ -4,7 +4,7 @@
 // The player starts on a hill (top y = 5, x 26..34, z -18.5..-10.5) at (30, 6, -14.5), where the
 // intro cinematic also drops it. From there: north, the level 1 pad (30, -6) and past it the
 // respawn points (z = 4); north-east ("drag 240 0"), the level 2 pad (40, -4.5); east, the
-// "Intro" teleport (44, -14.5); west, the studio (22, -14.5); south, Capitalus' sign (30, -22).
+// "Intro" teleport (44, -14.5); west, the studio (16, -14.5); south, Capitalus' sign (30, -22).
 // The tutorial start is (65, 0, -50), with the tutorial trigger 4 north of it and the helper's
 // teleport 6 south.
 using UnityEngine;
@@ -112,8 +112,8 @@ public static class Hub
 
     private static void Studio(Build.GameScene scene)
     {
-        GameObject booth = Build.Obj("Studio", null, new Vector3(22, 0, -14.5f));
-        Build.Box(booth, new Vector3(2, 2, 2), true);
+        GameObject booth = Build.Obj("Studio", null, new Vector3(16, 0, -14.5f));
+        Build.Box(booth, new Vector3(2, 3, 4), true);
         StudioManager studio = booth.AddComponent<StudioManager>();
         studio.rarityColors = new[] { Color.white, Color.blue, Color.yellow };
         studio.head = new Mesh { name = "head" };
@@ -145,7 +145,7 @@ public static class Hub
         ItemDisplay(Build.UI("Item", win.transform), false);
         Build.Label("Text", win.transform);
         Build.Button("Close", win.transform, studio.CloseWinTab, "ui_close");
-        Build.Obj("Studio UI Camera", null, new Vector3(22, 1, -11)).AddComponent<Camera>();
+        Build.Obj("Studio UI Camera", null, new Vector3(16, 1, -11)).AddComponent<Camera>();
     }
 
     private static void ItemDisplay(GameObject item, bool locked)

@@ -150,3 +150,47 @@ public class ShopAndStudioTests
         Assert.Equal("hub", SceneManager.GetActiveScene().name);
     }
 }
+
+public class StudioTests
+{
+    const string Studio = "Studio UI/Main/Panel/Viewport/";
+
+    [Fact]
+    public void Job28_StudioWearsUnlockedCosmeticsAndOpensCases()
+    {
+        Play play = Play.Start("hub", ("tutorial", 2), ("money", 100), ("unlockCosmetic6", 1));
+        Assert.False(Play.Shows("Studio UI"));
+        play.Run("drag -480 0", "frames 30", "hold Vertical 1 100", "frames 10");
+        Assert.True(Play.Shows("Studio UI"));
+        Assert.False(Play.Shows("GameManager/Canvas/Player UI"));
+        Assert.Equal("x100", Play.Text("Studio UI/Main/Money"));
+
+        int fez = CosmeticsManager.GetFromUnlockId(6), locked = CosmeticsManager.GetFromUnlockId(7);
+        GameObject hat = Play.Player.Find("bear/head/cosmetic").gameObject;
+        play.Run("click " + Studio + "Hats/" + locked);
+        Assert.False(hat.activeSelf);
+        play.Run("click " + Studio + "Hats/" + fez);
+        Assert.Equal(6, PlayerPrefs.GetInt("cosmeticHead"));
+        Assert.True(hat.activeSelf);
+        Assert.Equal("fez", hat.GetComponent<MeshFilter>().sharedMesh.name);
+        play.Run("click " + Studio + "Hats/Item");
+        Assert.Equal(0, PlayerPrefs.GetInt("cosmeticHead"));
+        Assert.False(hat.activeSelf);
+
+        play.Run("click Studio UI/Main/Panel/Tab Selection/Skins");
+        Assert.True(Play.Shows(Studio + "Skins"));
+        Assert.False(Play.Shows(Studio + "Hats"));
+
+        play.Run("click Studio UI/Main/Open Case", "frames 600");
+        Assert.True(Play.Shows("Studio UI/Case Opening/Win"));
+        string won = Play.Text("Studio UI/Case Opening/Win/Text");
+        Assert.Equal(won.StartsWith("You won a new item") ? 25 : 50, PlayerPrefs.GetInt("money"));
+        Assert.Equal("x" + PlayerPrefs.GetInt("money"), Play.Text("Studio UI/Main/Money"));
+        play.Run("click Studio UI/Case Opening/Win/Close");
+        Assert.False(Play.Find("Studio UI/Main/Open Case").GetComponent<UnityEngine.UI.Button>().interactable);
+        play.Run("click Studio UI/Main/Exit");
+        Assert.False(Play.Shows("Studio UI"));
+        Assert.True(Play.Shows("GameManager/Canvas/Player UI"));
+        Assert.Equal(CameraController.CameraMode.Free, Camera.main.GetComponent<CameraController>().mode);
+    }
+}
