@@ -54,6 +54,7 @@ public class MenuTests
         Assert.Equal("Retour", Play.Text(Menu + "/Options/Back/Text"));
         Assert.Equal("Attack to read", LanguageManager.instance.GetText("sign_help"));
         Assert.Equal("no_such_key", LanguageManager.instance.GetText("no_such_key"));
+        Assert.Equal("", LanguageManager.instance.GetText(""));
         play.Run("click " + Menu + "/Options/English");
         Assert.Equal("Back", Play.Text(Menu + "/Options/Back/Text"));
     }
