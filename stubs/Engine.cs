@@ -26,8 +26,7 @@ namespace UnityEngine
         public static void Start(string scene = null)
         {
             Runtime.LoadNow(scene ?? (object)0);
-            foreach (GameObject g in Runtime.LiveObjects().ToList())
-                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList()) Runtime.Call(mb, "OnApplicationFocus", true);
+            Runtime.SendToAll("OnApplicationFocus", true);
         }
 
         public static void Frame() { if (!Runtime.quitting) Runtime.Frame(); }
@@ -147,9 +146,7 @@ namespace UnityEngine
         public static void Quit()
         {
             if (Runtime.quitting) return;
-            foreach (GameObject g in Runtime.LiveObjects().ToList())
-                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-                    if (mb.awoken) Runtime.Call(mb, "OnApplicationQuit");
+            Runtime.SendToAll("OnApplicationQuit", null);
             Runtime.quitting = true;
         }
 

@@ -84,6 +84,13 @@ namespace UnityEngine
             catch (System.Exception e) { Report(e); }
         }
 
+        internal static void SendToAll(string name, object argument)
+        {
+            foreach (GameObject g in LiveObjects().ToList())
+                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
+                    if (mb.awoken) Call(mb, name, argument);
+        }
+
         internal static void Wake(Component c)
         {
             if (!(c is MonoBehaviour mb) || c.destroyed) return;

@@ -112,6 +112,9 @@ namespace UnityEngine
             object file = intent.Value("android.intent.extra.STREAM");
             if (file is AndroidJavaObject uri) file = uri.Value("uri");
             System.Console.WriteLine("Share: text=" + intent.Value("android.intent.extra.TEXT") + " type=" + intent.Value("type") + " file=" + file);
+            // The share sheet takes the focus from the game until it closes, a frame later.
+            Runtime.SendToAll("OnApplicationFocus", false);
+            Host.Event(() => Runtime.SendToAll("OnApplicationFocus", true));
         }
     }
 
