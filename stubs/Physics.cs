@@ -288,15 +288,38 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.fixedDeltaTime;
+            List<Collider> solids = LiveColliders().Where(c => !c.isTrigger).ToList();
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (body.destroyed) continue;
                 if (body.movePosition.HasValue) { body.position = body.movePosition.Value; body.movePosition = null; }
                 if (body.isKinematic) continue;
                 if (body.useGravity) body.velocity += gravity * dt;
-                body.position += body.velocity * dt;
+                Vector3 move = body.velocity * dt;
+                if (move.y < 0f && Landing(body, solids, ref move)) body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
+                body.position += move;
             }
             Contacts();
+        }
+
+        // The one thing that stops a body: falling onto the top of a solid box below it, it comes
+        // to rest there rather than sinking in.
+        private static bool Landing(Rigidbody body, List<Collider> solids, ref Vector3 move)
+        {
+            float fall = -move.y, room = fall;
+            foreach (Collider own in solids.Where(c => c.attachedRigidbody == body))
+            {
+                Bounds a = own.WorldBounds();
+                foreach (Collider other in solids)
+                {
+                    if (other.attachedRigidbody == body || Ignored(own, other)) continue;
+                    Bounds b = other.WorldBounds();
+                    if (a.min.x >= b.max.x || a.max.x <= b.min.x || a.min.z >= b.max.z || a.max.z <= b.min.z || a.min.y < b.max.y - 1e-3f) continue;
+                    room = Mathf.Min(room, Mathf.Max(0f, a.min.y - b.max.y));
+                }
+            }
+            move.y = -room;
+            return room < fall;
         }
 
         private static bool Ignored(Collider a, Collider b)
