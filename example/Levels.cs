@@ -9,7 +9,7 @@
 //              coins (3..5, 22), "Stone Blocks" (2, 29), level_1's turtle arena from z 60. F 45: the
 //              coins; F 100, "frames 30", "press Attack": cage 1 (empty until pref CoinDoor<N> is 1).
 //   NNE  (120) CinematicTrigger r 9 (F 70)
-//   NE   (240) Enemy (9, 9), range 5, speed 4 (F 60, "frames 40", "press Attack")
+//   NE   (240) Enemy (9, 9), range 5, speed 4, in level_2 a jumping one (F 60, "frames 40", "press Attack")
 //   ENE  (360) SpawnPuzzleBall r 8 (F 60); its key (cage 2's) hangs at (10.2, 2, 4.2) under the ball
 //   E    (480) Dummy x 5, Rope x 9, ball (BallPhysics) x 13: each F 30, "frames 20", "press Attack"
 //   ESE  (600) BallSpawner r 8 (F 60)
@@ -179,7 +179,7 @@ public static partial class Levels
         intro.newPlayerAngle = 22.5f;
         intro.dontPlayAgain = true;
 
-        MakeEnemy(At("Enemy", Lane(45, 12.7f)), 5);
+        MakeEnemy(At("Enemy", Lane(45, 12.7f)), 5).GetComponent<Enemy>().movementType = level == 2 ? Enemy.MovementType.Jump : Enemy.MovementType.Walk;
 
         // East: the ball puzzle, things to hit, the ball spawner, the water.
         SpawnPuzzleBall puzzleBall = Trigger(At("Ball Puzzle", Lane(67.5f, 8)), new Vector3(2, 2, 2)).AddComponent<SpawnPuzzleBall>();

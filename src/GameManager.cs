@@ -114,9 +114,7 @@ public class GameManager : MonoBehaviour {
 		SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
 	}
 
-	public void ExitGame() {
-		if(!isHub)
-			SaveCoins();
+	public void ExitGame() { // OnApplicationQuit saves the coins
 		Application.Quit();
 	}
 
