@@ -13,7 +13,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
@@ -139,7 +138,6 @@ namespace UnityEngine
         }
 
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-        public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
     }
 
     public class Mesh : Object
@@ -194,11 +192,6 @@ namespace UnityEngine
     {
         private Vector3[] positions = new Vector3[2];
 
-        public int positionCount
-        {
-            get { return positions.Length; }
-            set { System.Array.Resize(ref positions, Mathf.Max(0, value)); }
-        }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
         public void SetPositions(Vector3[] newPositions)

@@ -56,7 +56,6 @@ namespace UnityEngine
             return original is Component ? (T)map[original] : copy as T;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return Runtime.LiveObjects().Where(g => g.activeInHierarchy)
@@ -95,7 +94,6 @@ namespace UnityEngine
                     Runtime.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -234,8 +232,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Runtime.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
@@ -294,15 +290,12 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Mul(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return Div(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public Transform Find(string path)
         {

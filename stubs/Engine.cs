@@ -50,8 +50,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { Input.keysDown.Add(key); }
         public static void HoldAxis(string name, float value) { Input.axes[name] = value; }
         public static void Touch(params Touch[] touches) { Input.touchList = touches; }
-        public static void SetJoysticks(params string[] names) { Input.joysticks = names; }
-        public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
     }
 
     public static class Time
@@ -68,7 +66,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : scaledDelta; } }
         public static float unscaledDeltaTime { get { return frameTime; } }
-        public static int frameCount { get { return Runtime.frame; } }
 
         internal static void Reset() { time = unscaledTime = timeSinceLevelLoad = fixedTime = scaledDelta = 0f; timeScale = 1f; fixedDeltaTime = 0.02f; }
 
@@ -94,9 +91,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -106,9 +101,8 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static Touch[] touchList = new Touch[0];
-        internal static string[] joysticks = new string[0];
 
-        internal static void Reset() { buttonsDown.Clear(); keysDown.Clear(); axes.Clear(); touchList = new Touch[0]; joysticks = new string[0]; }
+        internal static void Reset() { buttonsDown.Clear(); keysDown.Clear(); axes.Clear(); touchList = new Touch[0]; }
         internal static void EndFrame() { buttonsDown.Clear(); keysDown.Clear(); touchList = new Touch[0]; }
 
         public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
@@ -116,8 +110,7 @@ namespace UnityEngine
         public static float GetAxisRaw(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
-        public static Touch GetTouch(int index) { return touchList[index]; }
-        public static string[] GetJoystickNames() { return joysticks.ToArray(); }
+        public static string[] GetJoystickNames() { return new string[0]; }
         public static void ResetInputAxes() { buttonsDown.Clear(); keysDown.Clear(); axes.Clear(); }
     }
 
@@ -130,8 +123,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { System.Console.WriteLine(message); }
-        public static void LogWarning(object message) { System.Console.WriteLine(message); }
-        public static void LogError(object message) { System.Console.WriteLine(message); }
     }
 
     public static class Application
@@ -190,7 +181,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 

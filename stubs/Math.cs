@@ -113,12 +113,6 @@ public struct Vector3
         return current + d / m * maxDistanceDelta;
     }
 
-    public static Vector3 Project(Vector3 v, Vector3 onNormal)
-    {
-        float s = Dot(onNormal, onNormal);
-        return s < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / s);
-    }
-
     public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal)
     {
         float s = Dot(planeNormal, planeNormal);
@@ -284,8 +278,6 @@ public struct Quaternion
         return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
     }
 
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
     public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
     {
         a = a.normalized;
@@ -340,13 +332,9 @@ public struct Color
     public static Color white => new Color(1, 1, 1, 1);
     public static Color black => new Color(0, 0, 0, 1);
     public static Color red => new Color(1, 0, 0, 1);
-    public static Color green => new Color(0, 1, 0, 1);
     public static Color blue => new Color(0, 0, 1, 1);
     public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
     public static Color cyan => new Color(0, 1, 1, 1);
-    public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-    public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
-    public static Color clear => new Color(0, 0, 0, 0);
 
     public static bool operator ==(Color x, Color y) =>
         (x.r - y.r) * (x.r - y.r) + (x.g - y.g) * (x.g - y.g) + (x.b - y.b) * (x.b - y.b) + (x.a - y.a) * (x.a - y.a) < 1e-10f;
@@ -388,10 +376,6 @@ public static class Mathf
 
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-    public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-
-    public static bool Approximately(float a, float b) =>
-        Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 
     public static float MoveTowards(float current, float target, float maxDelta) =>
         Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
@@ -400,8 +384,6 @@ public static class Mathf
 public static class Random
 {
     static System.Random rng = new System.Random();
-
-    public static void InitState(int seed) => rng = new System.Random(seed);
 
     public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
 
@@ -421,30 +403,6 @@ public static class Random
             {
                 Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
                 if (v.sqrMagnitude <= 1f) return v;
-            }
-        }
-    }
-
-    public static Vector2 insideUnitCircle
-    {
-        get
-        {
-            while (true)
-            {
-                Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                if (v.sqrMagnitude <= 1f) return v;
-            }
-        }
-    }
-
-    public static Vector3 onUnitSphere
-    {
-        get
-        {
-            while (true)
-            {
-                Vector3 v = insideUnitSphere;
-                if (v.sqrMagnitude > 1e-4f) return v.normalized;
             }
         }
     }
@@ -494,8 +452,6 @@ public struct Ray
 
     public Vector3 origin { get => _origin; set => _origin = value; }
     public Vector3 direction { get => _direction; set => _direction = value.normalized; }
-
-    public Vector3 GetPoint(float distance) => _origin + _direction * distance;
 
     public override string ToString() => "Origin: " + _origin + ", Dir: " + _direction;
 }
