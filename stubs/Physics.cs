@@ -1,6 +1,7 @@
 // Part of the plain engine stand-in, written from the callers in src/, not the engine's own code:
 // colliders as world-space axis-aligned boxes, rigidbodies that move by their velocity, trigger and
-// collision messages, and ray, sphere and line casts. Nothing is pushed apart.
+// collision messages, and ray, sphere and line casts. Nothing is pushed apart; a falling body
+// only comes to rest on the top of a solid box under it.
 using System.Collections.Generic;
 using System.Linq;
 
