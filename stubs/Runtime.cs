@@ -20,7 +20,7 @@ namespace UnityEngine
         private static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<System.Action> events = new List<System.Action>();
-        private static readonly Dictionary<(System.Type, string), MethodInfo> methods = new Dictionary<(System.Type, string), MethodInfo>();
+        private static readonly Dictionary<(System.Type, string, bool), MethodInfo> methods = new Dictionary<(System.Type, string, bool), MethodInfo>();
         private const BindingFlags Instance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         private class Invocation { public MonoBehaviour owner; public string method; public float due, repeat; }
@@ -64,11 +64,11 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(System.Type type, string name, bool allowArgument = false)
         {
-            if (methods.TryGetValue((type, name), out MethodInfo found) && !allowArgument) return found;
+            if (methods.TryGetValue((type, name, allowArgument), out MethodInfo found)) return found;
             for (System.Type t = type; t != null && found == null; t = t.BaseType)
                 found = t.GetMethods(Instance).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0)
                     ?? (allowArgument ? t.GetMethods(Instance).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 1) : null);
-            if (!allowArgument) methods[(type, name)] = found;
+            methods[(type, name, allowArgument)] = found;
             return found;
         }
 
