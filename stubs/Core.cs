@@ -166,7 +166,7 @@ namespace UnityEngine
             active = value;
             if (wasActive != activeInHierarchy && Runtime.IsLive(this))
             {
-                if (value) Runtime.Activate(this);
+                if (value) Runtime.Arrive(this);
                 else Runtime.Deactivate(this);
             }
         }

@@ -105,13 +105,6 @@ namespace UnityEngine
                 foreach (Component c in g.components.ToList()) Wake(c);
         }
 
-        internal static void Activate(GameObject go)
-        {
-            if (building) return;
-            foreach (GameObject g in Subtree(go).Where(g => g.activeInHierarchy))
-                foreach (Component c in g.components.ToList()) Wake(c);
-        }
-
         internal static void Deactivate(GameObject go)
         {
             var stack = new Stack<GameObject>();
