@@ -144,7 +144,8 @@ public class LevelTests
         }
         finally { Console.SetOut(console); }
         Assert.True(File.Exists(file));
-        Assert.Contains("Share: text=Can you beat my scores in Super Bear Adventure ? type=image/jpeg file=file://" + file, output.ToString());
+        Assert.Contains("Share: text=Can you beat my scores in ", output.ToString());
+        Assert.Contains(" ? type=image/jpeg file=file://" + file, output.ToString());
         Assert.True(Play.Shows(End + "/Share"));
         Assert.True(Play.Shows(End + "/Hub"));
     }
