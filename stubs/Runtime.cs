@@ -163,6 +163,12 @@ namespace UnityEngine
             RunInvokes();
             Advertisements.Advertisement.Tick();
             Broadcast("LateUpdate");
+            // Destroys are carried out after the updates and before drawing.
+            foreach (var d in pendingDestroys.Where(d => d.due <= Time.time).ToList())
+            {
+                pendingDestroys.Remove(d);
+                DestroyNow(d.obj, true);
+            }
             foreach (Renderer r in LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Renderer>()).ToList())
                 if (r.enabled) r.gameObject.SendMessage("OnWillRenderObject");
             GUI.labels.Clear();
@@ -170,11 +176,6 @@ namespace UnityEngine
             inEndOfFrame = true;
             ResumeCoroutines(true);
             inEndOfFrame = false;
-            foreach (var d in pendingDestroys.Where(d => d.due <= Time.time).ToList())
-            {
-                pendingDestroys.Remove(d);
-                DestroyNow(d.obj, true);
-            }
             if (pendingScene != null) LoadNow(pendingScene);
             Input.EndFrame();
         }

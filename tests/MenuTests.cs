@@ -82,6 +82,9 @@ public class MenuTests
         Assert.Equal("60 FPS", Play.Text("GameManager/Canvas/Player UI/FPS"));
         Assert.Contains("label: 60 FPS", play.Shown());
         Assert.Single(Object.FindObjectsOfType<FPSCounter>());
+        // The new scene's counter destroys itself in Awake and draws nothing.
+        play.Run("key Escape", "click GameManager/Canvas/Player UI/Pause Menu/Container/Restart", "frames 1");
+        Assert.Single(play.Shown().Split('\n'), line => line.StartsWith("label: "));
     }
 }
 
