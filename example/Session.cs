@@ -28,7 +28,7 @@ public class Session
     }
 
     public const string Help = "commands: frames N | press Jump|Attack|Camera | key Escape | hold Horizontal|Vertical VALUE FRAMES"
-        + " | tap | click PATH | slide PATH VALUE | drag DX DY | show | quit";
+        + " | tap | click PATH | slide PATH VALUE | drag DX DY | stick DX DY FRAMES | show | quit";
 
     /// <summary>Runs one command; false once the game has quit.</summary>
     public bool Run(string line)
@@ -57,6 +57,15 @@ public class Session
             case "drag":
                 TouchButton area = Object.FindObjectsOfType<TouchButton>().FirstOrDefault(b => b.type == TouchButton.ButtonType.CameraDrag);
                 if (area != null) Host.Event(() => area.OnDrag(new PointerEventData { delta = new Vector2(Number(words[1]), Number(words[2])) }));
+                Host.Frame();
+                break;
+            case "stick":
+                Joystick stick = Object.FindObjectsOfType<Joystick>().FirstOrDefault();
+                if (stick == null) { output.WriteLine("not shown: the stick"); break; }
+                var press = new PointerEventData { position = (Vector2)stick.transform.position + new Vector2(Number(words[1]), Number(words[2])) };
+                Host.Event(() => stick.OnPointerDown(press));
+                Host.Frames(int.Parse(words[3]));
+                Host.Event(() => stick.OnPointerUp(press));
                 Host.Frame();
                 break;
             case "show": Show(); break;

@@ -11,7 +11,10 @@ public class PlayerTests
         Play play = Play.Start("hub", ("tutorial", 2));
         play.Run("frames 30");
         float ground = Y, z = Play.Player.position.z;
-        play.Run("hold Vertical 1 20");
+        // Within a tenth of the stick's radius (192 pixels) the knob snaps back: nothing moves.
+        play.Run("stick 15 10 20", "frames 10");
+        Assert.Equal(z, Play.Player.position.z);
+        play.Run("stick 0 150 20");
         Assert.True(Play.Player.position.z > z + 1);
         Assert.Equal(0f, Play.Player.eulerAngles.y, 1);
 
