@@ -22,7 +22,10 @@ public static class Intro
         Build.Button("Francais", languages.transform, () => intro.StartIntro(1));
         Build.Button("Espanol", languages.transform, () => intro.StartIntro(2));
         Build.Label("Graphics Label", canvas);
-        Build.Slider("Graphics", canvas, 0, 3, intro.SetGraphics);
+        // Starts at Medium, the quality IntroCamera.Start sets, without a change event.
+        Slider graphics = Build.Slider("Graphics", canvas, 0, 3, null);
+        graphics.value = 1;
+        graphics.onValueChanged.AddListener(intro.SetGraphics);
         intro.transition = Build.UI("Transition", canvas).AddComponent<Image>();
         intro.transition.color = new Color(0, 0, 0, 0);
         GameObject cinematicUI = Build.Inactive(Build.UI("Cinematic UI", canvas));

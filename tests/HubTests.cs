@@ -17,10 +17,12 @@ public class HubTests
     public void Job02_IntroPlaysItsCaptionsThenLoadsTheHub()
     {
         Play play = Play.Start("intro");
+        // The slider starts at Medium, as the intro sets it, so Low is a change.
+        play.Run("slide Canvas/Graphics 0");
+        Assert.Equal("Low", Play.Text("Graphics Label"));
+        Assert.Equal(0, PlayerPrefs.GetInt("shadows"));
         play.Run("slide Canvas/Graphics 3");
-        Assert.Equal("Ultra", Play.Text("Graphics Label"));
         Assert.Equal(LightShadows.Soft, Play.Find("Directional Light").GetComponent<Light>().shadows);
-        Assert.Equal(3, PlayerPrefs.GetInt("shadows"));
 
         play.Run("click Canvas/Language select/Francais", "frames 125");
         Assert.Equal("french", PlayerPrefs.GetString("lang"));
