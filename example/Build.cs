@@ -184,7 +184,9 @@ public static class Build
         GameObject cam = Obj("Main Camera", null, playerStart + new Vector3(0, 2, -6));
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
-        cam.AddComponent<AudioSource>();
+        AudioSource music = cam.AddComponent<AudioSource>();
+        music.clip = manager.musics[0];
+        music.Play();
         scene.cameraController = cam.AddComponent<CameraController>();
         scene.cameraController.wallCheckLayers = 1;
         cam.transform.LookAt(playerStart);

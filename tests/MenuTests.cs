@@ -64,6 +64,7 @@ public class MenuTests
     {
         Play play = Play.Start("hub", ("tutorial", 2));
         AudioSource music = Camera.main.GetComponent<AudioSource>();
+        Assert.True(music.isPlaying && music.clip.name == "level music");
         GameManager.instance.SwitchMusic(2);
         play.Run("frames 150");
         Assert.Equal("boss music", music.clip.name);
