@@ -24,9 +24,10 @@ public static partial class Levels
         Body(turtle);
         GameObject model = At("Model", p, turtle.transform);
         model.AddComponent<Animator>();
-        Build.Box(model, new Vector3(3.4f, 1.6f, 3.4f), true, new Vector3(0, 0.8f, 0));
         Model("Shell", model.transform);
         Build.Box(At("Shell Collider", p, turtle.transform), new Vector3(3, 1.4f, 3), false, new Vector3(0, 0.8f, 0));
+        // What hurts the player, as on the enemies; the boss also wakes and takes hits through it.
+        Build.Box(At("Attack Trigger", p, turtle.transform), new Vector3(3.4f, 1.6f, 3.4f), true, new Vector3(0, 0.8f, 0));
         Trigger(At("Enable Trigger", new Vector3(0, -1, 62), turtle.transform), new Vector3(59, 3, 2));
 
         TurtleBoss boss = turtle.AddComponent<TurtleBoss>();

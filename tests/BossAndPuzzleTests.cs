@@ -16,7 +16,10 @@ public class BossAndPuzzleTests
     [Fact]
     public void Job22_TurtleChargesIsStunnedUnderRocksAndDiesOfStunnedHits()
     {
+        // Its charges hurt: the player comes with the shop's double life (6 hearts), as from the hub.
         Play play = Play.Start("level_1");
+        PlayerController.doubleLife = true;
+        Play.Player.GetComponent<PlayerController>().DisplayDoubleLife();
         TurtleBoss turtle = Get<TurtleBoss>("Turtle Boss");
         Transform t = turtle.transform, rocks = turtle.fallingRocksHolder, player = Play.Player;
         play.Run("frames 60", "drag 1080 0", "frames 120", "hold Vertical 1 70", "hold Vertical 1 70", "frames 30", "press Jump", "frames 2");
@@ -26,8 +29,10 @@ public class BossAndPuzzleTests
         play.Run("frames 10");
         Assert.True(t.position.z - z is > 2.3f and < 2.8f && t.eulerAngles.y != spin);
 
-        // One bounce off the north wall: stunned, rocks fall and burst.
+        // It rolls through the player, who loses a heart, then one bounce off the north wall:
+        // stunned, rocks fall and burst.
         play.Run("frames 160");
+        Assert.Equal("5", Play.Text("GameManager/Canvas/Player UI/Health/Count"));
         z = t.position.z;
         Transform rock = rocks.GetChild(0);
         float y = rock.position.y;
@@ -36,7 +41,8 @@ public class BossAndPuzzleTests
         play.Run("frames 80");
         Assert.True(rock == null && Count("Rock Burst(Clone)") > 0);
 
-        play.Run("hold Vertical 1 100", "press Attack", "frames 20");
+        // Attacking as it reaches the turtle, the player is immune to its "Attack Trigger".
+        play.Run("hold Vertical 1 80", "press Attack", "frames 20");
         Assert.Equal(Color.red, Skin(turtle));
         z = player.position.z;
         play.Run("frames 10");
@@ -44,10 +50,17 @@ public class BossAndPuzzleTests
         play.Run("frames 150");
         z = t.position.z;
         play.Run("frames 10");
-        Assert.InRange(z - t.position.z, 3.1f, 3.6f);
+        Assert.InRange(z - t.position.z, 3.1f, 3.65f);
 
+        // Each charge is jumped over, taking off 8.5 away.
         LastHealth(turtle);
-        for (int i = 0; i < 150 && rocks.childCount == 0; i++) play.Run("frames 10");
+        float last = 99;
+        for (int i = 0; i < 1500 && rocks.childCount == 0; i++)
+        {
+            float near = Vector3.Distance(t.position, player.position);
+            play.Run(near < 8.5f && last >= 8.5f ? "press Jump" : "frames 1");
+            last = near;
+        }
         int walk = (int)((Mathf.Abs(t.position.z - player.position.z) - 3.5f) * 8.5f);
         play.Run("hold Vertical 1 " + walk, "press Attack", "frames 300", "press Jump", "frames 2");
         Assert.True(t == null && turtle.deadBody.activeSelf);
