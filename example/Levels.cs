@@ -3,27 +3,37 @@
 // the camera behind it looking north (+z). The pieces stand on 16 lanes out of the start, one every
 // 22.5 degrees clockwise from north. To walk a lane from the start (after "frames 60"): "drag D 0"
 // turns the camera D / 1920 * 360 degrees (120 a lane: NE 240, E 480, S 960, W -480), then "hold
-// Vertical 1 F" walks about F / 8.5 units (the input eases out: about 1 unit more after it).
+// Vertical 1 F" walks about 0.15 F - 1.5 units (25 frames: 2.1), and the input's ease-out about
+// 1 unit more after it.
 //   N      (0) 4 coins z 2..5, the key of cage 1 z 7, "Coin Door" z 10, "Cages" at x -4, 0, 4 and
-//              z 14, 18, 22 (child 0, the 140 coins cage, at (-4, 14); child 1 at (0, 14)), their
-//              coins (3..5, 22), "Stone Blocks" (2, 29), level_1's turtle arena from z 60. F 45: the
-//              coins; F 100, "frames 30", "press Attack": cage 1 (empty until pref CoinDoor<N> is 1).
+//              z 14, 18, 22 (child 0, the 140 coins cage, at (-4, 14); child 1 at (0, 14)),
+//              "Stone Blocks" (2, 29), level_1's turtle arena from z 60. F 45: the coins; F 100,
+//              "frames 30", "press Attack": cage 1 (empty until pref CoinDoor<N> is 1).
 //   NNE  (120) CinematicTrigger r 9 (F 70)
 //   NE   (240) Enemy (9, 9), range 5, speed 4, in level_2 a jumping one (F 60, "frames 40", "press Attack")
 //   ENE  (360) SpawnPuzzleBall r 8 (F 60); its key (cage 2's) hangs at (10.2, 2, 4.2) under the ball
 //   E    (480) Dummy x 5, Rope x 9, ball (BallPhysics) x 13: each F 30, "frames 20", "press Attack"
 //   ESE  (600) BallSpawner r 8 (F 60)
-//   SE   (720) water r 10 (7.1, -7.1), 5 wide, surface y -0.5, fish (F 70)
+//   SE   (720) water r 10 (7.1, -7.1), 5 wide, surface y -0.5, flowing 0.5 a second along the lane,
+//              fish (F 70)
 //   SSE  (840) JumpPad r 7 (F 60)
 //   S    (960) Sign z -5 (F 40, "press Attack"), climbing wall z -16.5 (F 240 climbs over it)
 //   SSW (1080) Teleport r 8 to the boss ("frames 120" first, the camera follows a drag for 2 s; F 70)
-//   SW  (1200) ice r 6 (F 45), moving platform r 10 (F 80), spikes (tag Damage) r 14 (F 120)
+//   SW  (1200) ice r 6 (F 45), moving platform r 10 going 1.5 each way across the lane (F 80),
+//              spikes (tag Damage) r 14 (F 120)
 //   WSW (-600) level_2's sliding puzzle r 18, its reset r 12 (F 120)
 //   W   (-480) levers x -4, -7, -10 (puzzle 1..3), -13 (level_2's snow lift), -16 (stairs, whose
 //              2 s cinematic turns the camera): F 140; "Puzzle Plane" (-10, -3)
 //   WNW (-360) birds r 9 (F 70)
 //   NW  (-240) the underground enemy's sand area r 17 (-12, 12), 6 wide (F 110)
 //   NNW (-120) SpiralDoor r 5, UndergroundFX cave r 9 (F 110 through both)
+// 150 coins: the 4 north, the "Coin Trail" of 76 west along z 6 from x -1.5 to -39, and past it to
+// x -74 the 70 "Cage Coins" of "Cages", shown once the door is open. A first run collects 80 and
+// opens the door: "frames 60", "hold Vertical 1 45", "frames 30" (the 4), "drag -480 0", "hold
+// Vertical 1 270", "frames 30" (the trail), "drag 960 0", "hold Vertical 1 270", "frames 30" (back),
+// "drag -480 0", "hold Vertical 1 30". A later load collects 150 and opens the first cage: the same
+// with "hold Vertical 1 505" out and 474 back (to x -4), then "drag -480 0", "hold Vertical 1 45",
+// "frames 30", "press Attack".
 // Off the lanes: an NPC (NPCLook, AnimationOffset, LookAtCamera) at (2, -2), a Destructible (6, -14),
 // the death room's floor (top y -99.5) under (0, -90, 0).
 // Cages hold bears (N-1)*8 + i, but child 0 (140 coins) and child 3 swap, so that the bosses' keys
@@ -145,6 +155,7 @@ public static partial class Levels
 
         // North: coins, the key, the coin door and the cages.
         Coins("Coins", null, new Vector3(0, -0.5f, 2), Vector3.forward, 4);
+        Coins("Coin Trail", null, new Vector3(-1.5f, -0.5f, 6), Vector3.left * 0.5f, 76);
         Key(At("Key", new Vector3(0, -0.5f, 7)), Bear(level, 1));
         GameObject door = Trigger(At("Coin Door", new Vector3(0, -1, 10)), new Vector3(4, 3, 1));
         Build.Box(At("Door", door.transform.position, door.transform), new Vector3(4, 3, 0.5f), false, new Vector3(0, 1.5f, 0));
@@ -169,7 +180,7 @@ public static partial class Levels
             bear.transparentCage = glass;
             bear.key = i != 0;
         }
-        Coins("Cage Coins", cages, new Vector3(3, -0.5f, 22), Vector3.right, 3);
+        Coins("Cage Coins", cages, new Vector3(-39.5f, -0.5f, 6), Vector3.left * 0.5f, 70);
         Build.Obj("Key Helper").AddComponent<LineRenderer>().gameObject.AddComponent<KeyHelper>();
         At("Stone Blocks", new Vector3(2, -1, 29)).AddComponent<Animator>();
 
@@ -211,14 +222,15 @@ public static partial class Levels
         Build.Box(water, Vector3.one * 5, true);
         water.AddComponent<MeshFilter>();
         water.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "Water" };
-        water.AddComponent<WaterController>();
+        water.AddComponent<WaterController>().swimMovement = new Vector2(0.35f, -0.35f);
         FishAI fish = At("Fish", pool).AddComponent<FishAI>();
         fish.waterHeight = -0.8f;
         for (int i = 0; i < 3; i++) At("Fish " + i, pool + new Vector3(i - 1, -2.5f, 0), fish.transform);
+        // The sides close the water in: they overlap at the corners and the floor meets its bottom.
         for (int i = 0; i < 5; i++)
         {
             Vector3 side = i < 4 ? Quaternion.Euler(0, 90 * i, 0) * Vector3.forward : Vector3.down;
-            Build.Box(At("Pool Side " + i, pool + Vector3.down * 3 + side * 2.75f), Vector3.one * 5.5f - Vector3.Scale(side, side) * 5f);
+            Build.Box(At("Pool Side " + i, pool + Vector3.down * 2 + side * 2.75f), Vector3.one * 6f - Vector3.Scale(side, side) * 5.5f);
         }
 
         // South: jump pad, sign, climbing wall, teleport.
@@ -242,6 +254,7 @@ public static partial class Levels
         platform.layer = Build.PlatformLayer;
         Build.Box(platform, new Vector3(3, 0.4f, 3));
         platform.AddComponent<MovingPlateform>();
+        platform.AddComponent<PlatformShuttle>().offset = Lane(135, 1.5f, 0);
         Trigger(At("Spikes", Lane(225, 14)), new Vector3(2, 1, 2)).tag = "Damage";
 
         // West: levers and what they move, birds.
@@ -289,4 +302,14 @@ public static partial class Levels
         destructible.hitPoints = 2;
         return scene;
     }
+}
+
+/// <summary>Moves the moving platform back and forth by offset, as its animation does in the game.</summary>
+public class PlatformShuttle : MonoBehaviour
+{
+    public Vector3 offset;
+    private Vector3 start;
+
+    void Start() { start = transform.position; }
+    void Update() { transform.position = start + offset * Mathf.Sin(Time.timeSinceLevelLoad); }
 }

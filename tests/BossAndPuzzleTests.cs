@@ -216,12 +216,6 @@ public class BossAndPuzzleTests
         play.Run("frames 70");
         Assert.Equal(0, Count("Crate Burst(Clone)"));
 
-        MovingPlateform platform = Get<MovingPlateform>("Moving Platform");
-        platform.transform.position += Vector3.right;
-        // A frame runs one physics step or none.
-        for (int i = 0; i < 3 && platform.relativePosition == Vector3.zero; i++) play.Run("frames 1");
-        Assert.Equal(Vector3.right, platform.relativePosition, Near);
-
         Rigidbody dummy = Get<Rigidbody>("Dummy"), rope = Get<Rigidbody>("Rope");
         LineRenderer line = rope.GetComponent<LineRenderer>();
         Assert.Equal(new Vector3(9, 3, 0), line.GetPosition(1), Near);
@@ -246,5 +240,14 @@ public class BossAndPuzzleTests
         Assert.True(bird.clip.name == "bird_fly" && bird.transform.position.y > 1);
         play.Run("frames 160");
         Assert.True(birds == null);
+
+        // The moving platform goes back and forth and carries the player standing on it.
+        MovingPlateform platform = Get<MovingPlateform>("Moving Platform");
+        play.Walk(platform.transform.position + Vector3.up * 1.2f, 20);
+        Vector3 onIt = Play.Player.position - platform.transform.position;
+        play.Run("frames 30");
+        Assert.NotEqual(Vector3.zero, platform.relativePosition);
+        Assert.Same(platform.transform, Play.Player.parent);
+        Assert.Equal(onIt, Play.Player.position - platform.transform.position, Near);
     }
 }

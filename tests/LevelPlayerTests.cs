@@ -35,18 +35,23 @@ public class LevelPlayerTests
         Assert.True(Play.Shows(UI + "Oxygen"));
         Assert.Equal(-0.5f, Y, 2);
         Assert.False(underwater.activeSelf);
+        // The pool's flow carries the swimmer along.
+        float x = Play.Player.position.x;
+        play.Run("frames 60");
+        Assert.True(Play.Player.position.x > x + 0.2f);
 
         play.Run("press Attack", "frames 90");
         Assert.True(underwater.activeSelf);
         Assert.True(Y < -2);
         Assert.True(Play.Shows("GameManager/Canvas/Water Filter"));
         Assert.Same(GameManager.instance.underwaterAudio, UnityEngine.Audio.AudioMixerSnapshot.Current);
-        play.Run("frames 1090");
+        // Swimming a little against the flow each second keeps the player in the pool.
+        for (int i = 0; i < 18; i++) play.Run("hold Vertical -1 8", "frames 52");
         Assert.Equal("3", Hp);
-        play.Run("frames 60");
+        play.Run("hold Vertical -1 8", "frames 52");
         Assert.Equal("2", Hp);
 
-        for (int i = 0; i < 4; i++) play.Run("press Jump", "frames 20");
+        for (int i = 0; i < 3; i++) play.Run("press Jump", "frames 20");
         Assert.False(underwater.activeSelf);
         Assert.Equal(-0.5f, Y, 2);
         Assert.False(Play.Shows("GameManager/Canvas/Water Filter"));
@@ -101,7 +106,7 @@ public class LevelPlayerTests
         Assert.Equal(Color.white, skin.color);
         Assert.Equal(Vector3.one, Bear.localScale);
 
-        play.Run("hold Vertical 1 30");
+        play.Walk(Play.Find("Spikes").transform.position + Vector3.up * 0.93f);
         Assert.Equal("1", Hp);
         play.Run("frames 30").Walk(new Vector3(0, -0.07f, 2));
         Assert.Equal("2", Hp);

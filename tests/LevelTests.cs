@@ -9,6 +9,14 @@ public class LevelTests
     const string UI = "GameManager/Canvas/", Menu = UI + "Player UI/Pause Menu/", End = UI + "End Game";
     static readonly Vector3 FirstCage = new Vector3(-4, -0.07f, 12.5f), Cage1 = new Vector3(0, -0.07f, 12.5f);
 
+    // The walks of Levels.cs: the 4 coins north, then west along the coin trail (76 coins; 70 more
+    // past it once the door is open) and back; the first run ends at the door, a later one at the
+    // first cage.
+    static readonly string[] FirstRun = { "frames 60", "hold Vertical 1 45", "frames 30", "drag -480 0", "hold Vertical 1 270", "frames 30",
+        "drag 960 0", "hold Vertical 1 270", "frames 30", "drag -480 0", "hold Vertical 1 30", "frames 60" };
+    static readonly string[] LaterRun = { "frames 60", "hold Vertical 1 45", "frames 30", "drag -480 0", "hold Vertical 1 505", "frames 30",
+        "drag 960 0", "hold Vertical 1 474", "frames 30", "drag -480 0", "hold Vertical 1 45", "frames 30", "press Attack", "frames 20" };
+
     static int Pref(string key) { return PlayerPrefs.GetInt(key); }
     static string Line(int i) { return Play.Find(End).transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().text; }
 
@@ -52,12 +60,13 @@ public class LevelTests
         Play play = Play.Start("level_1");
         Assert.False(Play.Shows("Cages/Cage 1/Bear"));
         Assert.False(Play.Shows("Cages/Cage Coins"));
-        Transform door = Play.Find("Coin Door/Door").transform;
         play.Run("hold Vertical 1 80", "frames 30");
-        Assert.Equal(-1f, door.position.y, 2);
+        Assert.Equal(-1f, Play.Find("Coin Door/Door").transform.position.y, 2);
 
-        GameManager.coinCount = 80;
-        play.Run("hold Vertical -1 20", "frames 30", "hold Vertical 1 30", "frames 60");
+        play = Play.Start("level_1");
+        Transform door = Play.Find("Coin Door/Door").transform;
+        play.Run(FirstRun);
+        Assert.Equal(80, GameManager.coinCount);
         Assert.Equal(1, Pref("CoinDoor1"));
         Assert.Null(Play.Find("Coin Door/Counter"));
         Assert.True(door.position.y < -2f);
@@ -94,11 +103,17 @@ public class LevelTests
         play.Run("frames 120");
         Assert.Equal(time, GameManager.timer);
 
+        // In a first run the keyed cages are empty and say so nearby.
         play = Play.Start("level_1");
         Assert.False(Play.Shows("Cages/Cage 1/Help"));
-        FreeFirstCage(play, 140);
+        play.Walk(FirstCage);
         Assert.Equal("Find the key to open this cage", Play.Find("Cages/Cage 1/Help").GetComponent<TextMesh>().text);
         Assert.True(Play.Shows("Cages/Cage 1/Help"));
+
+        // On a later load the first cage opens for the 140 coins of the walk.
+        play = Play.Start("level_1", ("CoinDoor1", 1));
+        play.Run(LaterRun);
+        Assert.True(GameManager.coinCount >= 140);
         Assert.Equal(1, Pref("bear3"));
         Assert.True(Play.Shows(End));
     }
