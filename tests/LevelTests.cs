@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,10 +13,13 @@ public class LevelTests
     // The walks of Levels.cs: the 4 coins north, then west along the coin trail (76 coins; 70 more
     // past it once the door is open) and back; the first run ends at the door, a later one at the
     // first cage.
-    static readonly string[] FirstRun = { "frames 60", "hold Vertical 1 45", "frames 30", "drag -480 0", "hold Vertical 1 270", "frames 30",
-        "drag 960 0", "hold Vertical 1 270", "frames 30", "drag -480 0", "hold Vertical 1 30", "frames 60" };
-    static readonly string[] LaterRun = { "frames 60", "hold Vertical 1 45", "frames 30", "drag -480 0", "hold Vertical 1 505", "frames 30",
-        "drag 960 0", "hold Vertical 1 474", "frames 30", "drag -480 0", "hold Vertical 1 45", "frames 30", "press Attack", "frames 20" };
+    static string[] Trail(int outward, int back, params string[] end)
+    {
+        return new[] { "frames 60", "hold Vertical 1 45", "frames 30", "drag -480 0", "hold Vertical 1 " + outward, "frames 30",
+            "drag 960 0", "hold Vertical 1 " + back, "frames 30", "drag -480 0" }.Concat(end).ToArray();
+    }
+    static readonly string[] FirstRun = Trail(270, 270, "hold Vertical 1 30", "frames 60");
+    static readonly string[] LaterRun = Trail(505, 474, "hold Vertical 1 45", "frames 30", "press Attack", "frames 20");
 
     static int Pref(string key) { return PlayerPrefs.GetInt(key); }
     static string Line(int i) { return Play.Find(End).transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().text; }
