@@ -62,6 +62,8 @@ public class CinematicManager : MonoBehaviour
     {
         cinematicQueue = cinematics;
         CancelInvoke();
+        currentCinematic = 0;
+        StopCoroutine("TextAnimation");
         ShowCinematic(cinematicQueue[0]);
     }
 
@@ -70,6 +72,8 @@ public class CinematicManager : MonoBehaviour
         cinematicQueue = new Cinematic[1];
         cinematicQueue[0] = cinematic;
         CancelInvoke();
+        currentCinematic = 0;
+        StopCoroutine("TextAnimation");
         ShowCinematic(cinematicQueue[0]);
     }
 

@@ -27,8 +27,11 @@ public class CinematicTrigger : MonoBehaviour
 		}
 	}
 
-	void OnTriggerEnter()
+	void OnTriggerEnter(Collider other)
 	{
+		if (!other.CompareTag("Player"))
+			return;
+
 		CinematicManager.instance.StartCinematicQueue(cinematics);
 		CinematicManager.instance.endInvoke = endInvoke;
 		GameObject player = GameObject.Find("Player");

@@ -13,6 +13,7 @@ public class FishAI : MonoBehaviour {
 
     void Start ()
     {
+        StopCoroutine("ChangeDirection");
         StartCoroutine("ChangeDirection");
     }
 	

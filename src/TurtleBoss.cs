@@ -89,7 +89,7 @@ public class TurtleBoss : MonoBehaviour
 
 			CinematicManager.instance.StartCinematicQueue (startCinematics);
 		}
-		else if(stun && other.CompareTag("PlayerAttack"))
+		else if(stun && anim.GetBool ("stun") && other.CompareTag("PlayerAttack"))
 		{
 			health--;
 			// Get knocked back

@@ -7,7 +7,7 @@ public class UndergroundEnemy : MonoBehaviour
 	Animation anim;
 	ParticleSystem clodSpawner;
 	public Collider areaCollider;
-	static bool playerChecked,playerInArea,lastPlayerInArea;
+	bool playerChecked,playerInArea,lastPlayerInArea;
 	Rigidbody playerBody;
 	public LayerMask playerCheckLayer;
 	Vector3 startPos;

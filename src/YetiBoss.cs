@@ -81,7 +81,7 @@ public class YetiBoss : MonoBehaviour
 			Invoke ("ShakeScreen", 1.66f);
 			anim.enabled = true;
 		}
-		else if(activated && other.CompareTag("PlayerAttack") && currentAttack == 0)
+		else if(activated && other.CompareTag("PlayerAttack") && currentAttack == 0 && health > 0)
 		{
 			health--;
 

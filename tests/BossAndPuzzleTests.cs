@@ -62,7 +62,12 @@ public class BossAndPuzzleTests
             last = near;
         }
         int walk = (int)((Mathf.Abs(t.position.z - player.position.z) - 3.5f) * 8.5f);
-        play.Run("hold Vertical 1 " + walk, "press Attack", "frames 300", "press Jump", "frames 2");
+        play.Run("hold Vertical 1 " + walk);
+        Vector3 at = player.position;
+        // Attacked again before it goes, the dead turtle takes no more hits.
+        play.Run("press Attack", "frames 90").Walk(at).Run("press Attack", "frames 20");
+        Assert.Equal(0, Play.Field<byte>(turtle, "health"));
+        play.Run("frames 200", "press Jump", "frames 2");
         Assert.True(t == null && turtle.deadBody.activeSelf);
         Says("turtle_death");
         Assert.Equal(new Vector3(0, 0, 90), Play.Find("Turtle Key(Clone)").transform.position, Near);
@@ -74,8 +79,8 @@ public class BossAndPuzzleTests
         return Get<YetiBoss>("Yeti Boss");
     }
 
-    // Waits for the spikes to sink (stunned), walks up to the yeti and hits it.
-    static void HitYeti(Play play)
+    // Waits for the spikes to sink (stunned), walks up to the yeti and hits it from where it returns.
+    static Vector3 HitYeti(Play play)
     {
         Transform spikes = Play.Find("Yeti Protection").transform;
         for (int i = 0; i < 150 && spikes.position.y > -6; i++) play.Run("frames 10");
@@ -84,7 +89,9 @@ public class BossAndPuzzleTests
             float x = Play.Player.position.x - 50;
             play.Run(Mathf.Abs(x) > 0.8f ? "hold Horizontal " + Mathf.Sign(x) + " 5" : "hold Vertical 1 5");
         }
+        Vector3 at = Play.Player.position;
         play.Run("press Attack", "frames 20");
+        return at;
     }
 
     [Fact]
@@ -114,7 +121,10 @@ public class BossAndPuzzleTests
         yeti = MeetYeti(play);
         LastHealth(yeti);
         play.Run("frames 102", "press Jump", "frames 2", "press Jump", "frames 5", "hold Horizontal 1 30");
-        HitYeti(play);
+        Vector3 at = HitYeti(play);
+        // Attacked again before it goes, the dead yeti takes no more hits and sends no penguins.
+        play.Run("frames 60").Walk(at).Run("press Attack", "frames 20");
+        Assert.Equal(0, Play.Field<byte>(yeti, "health") + Count("Penguin(Clone)"));
         play.Run("frames 280", "press Jump", "frames 2");
         Assert.True(yeti == null);
         Says("yeti_death");
@@ -205,6 +215,10 @@ public class BossAndPuzzleTests
         Assert.Equal((Camera.main.transform.position - nameTag.position).normalized, nameTag.forward, Near);
         Assert.NotEqual(coinAngle, coin.eulerAngles.y);
         Assert.True(fish.position != fishAt && fish.position.y <= -0.8f);
+        // Each fish is steered once every half second.
+        int turns = 0;
+        for (int i = 0; i < 90; i++) { Quaternion r = fish.rotation; play.Run("frames 1"); if (fish.rotation != r) turns++; }
+        Assert.InRange(turns, 1, 3);
 
         Destructible crate = Get<Destructible>("Crate");
         crate.Hit();

@@ -28,6 +28,26 @@ public class CinematicTests
     }
 
     [Fact]
+    public void Job19_ANewCinematicMidQueueStartsFromItsOwnFirstCaption()
+    {
+        Play play = Play.Start("hub", ("tutorial", 1));
+        play.Run("hold Vertical 1 60", "frames 200", "press Jump", "frames 5");
+        CinematicManager.instance.StartCinematic(new Cinematic("sign_help", Vector3.zero, Vector3.zero));
+        play.Run("frames 120");
+        Assert.Equal(LanguageManager.instance.GetText("sign_help"), Play.Text(UI + "Text"));
+    }
+
+    [Fact]
+    public void Job19_OnlyThePlayerSetsOffATrigger()
+    {
+        Play play = Play.Start("level_1");
+        Play.Find("Enemy").transform.position = Play.Find("Level Intro Trigger").transform.position;
+        play.Run("frames 3");
+        Assert.False(CinematicManager.instance.isRunning);
+        Assert.NotNull(Play.Find("Level Intro Trigger"));
+    }
+
+    [Fact]
     public void Job27_TeleportWipesMovesAndRunsItsInvoke()
     {
         Play play = Play.Start("hub", ("tutorial", 1));

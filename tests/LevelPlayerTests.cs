@@ -200,8 +200,13 @@ public class LevelPlayerTests
         Transform mole = Play.Find("Underground Enemy").transform;
         Animation lunge = mole.GetChild(0).GetComponent<Animation>();
         Vector3 start = mole.position;
+        // A second one, with an area of its own far away, stays where it is.
+        Vector3 far = new Vector3(40, -1, 40);
+        UndergroundEnemy other = UnityEngine.Object.Instantiate(mole.gameObject, far, Quaternion.identity).GetComponent<UndergroundEnemy>();
+        other.areaCollider = UnityEngine.Object.Instantiate(Play.Find("Sand Area"), far, Quaternion.identity).GetComponent<Collider>();
         play.Run("frames 60", "drag -240 0", "hold Vertical 1 100");
         Assert.True(lunge.isPlaying);
+        Assert.Equal(far, other.transform.position);
         play.Run("frames 90");
         Assert.False(lunge.isPlaying);
         Assert.True(Until(play, 120, () => lunge.isPlaying));
