@@ -92,6 +92,7 @@ public class Enemy : MonoBehaviour {
 			return;
 
 		this.dead = true;
+		StopCoroutine("AttackSound");
 		GameObject sound = Instantiate(deathSound, transform.position, Quaternion.identity);
 		sound.GetComponent<AutoDestroy>().SoundFX(90, 110);
 		anim.SetBool("dead", true);

@@ -31,6 +31,9 @@ public class KeyHelper : MonoBehaviour {
     public void SetCage(int cage)
     {
         Transform cagesPreview = GameObject.Find("Cages").transform;
+        cagePos = Vector3.zero;
+        hasKey = false;
+        lr.enabled = false;
 
         for (int i = 0; i < 8; i++)
         {

@@ -54,7 +54,7 @@ public class LanguageManager : MonoBehaviour
                 foreach (XmlElement xmln in rootNod2)
                 {
                     if (!lang.ContainsKey(xmln.GetAttribute("key")))
-                        lang.Add(xmln.GetAttribute("key"), xmln.InnerText);
+                        lang.Add(xmln.GetAttribute("key"), xmln.InnerText.Replace("/n", "\n"));
                 }
             }
         }

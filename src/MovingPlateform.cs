@@ -9,6 +9,11 @@ public class MovingPlateform : MonoBehaviour {
     [HideInInspector]
     public Vector3 relativePosition;
     Vector3 lastPosition;
+
+	void Start ()
+    {
+        lastPosition = transform.position;
+	}
 	
 	void FixedUpdate ()
     {

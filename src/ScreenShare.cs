@@ -41,7 +41,7 @@ public class ScreenShare : MonoBehaviour
 
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "Can you beat my scores in Super Bear Adventure ?");
 
-			intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+			intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
 			AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

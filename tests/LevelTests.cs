@@ -164,7 +164,7 @@ public class LevelTests
         finally { Console.SetOut(console); }
         Assert.True(File.Exists(file));
         Assert.Contains("Share: text=Can you beat my scores in ", output.ToString());
-        Assert.Contains(" ? type=image/jpeg file=file://" + file, output.ToString());
+        Assert.Contains(" ? type=image/png file=file://" + file, output.ToString());
         Assert.True(Play.Shows(End + "/Share"));
         Assert.True(Play.Shows(End + "/Hub"));
     }
