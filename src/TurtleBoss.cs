@@ -7,7 +7,7 @@ public class TurtleBoss : MonoBehaviour
 	public bool activated;
 	float speed = 15f;
 	Vector2 direction = Vector2.left;
-	bool paused,isInCinmeratic;
+	bool paused,isInCinematic;
 
 
 	Rigidbody body;
@@ -46,7 +46,7 @@ public class TurtleBoss : MonoBehaviour
 
 	void Update()
 	{
-		if(isInCinmeratic && !CinematicManager.instance.isRunning)
+		if(isInCinematic && !CinematicManager.instance.isRunning)
 		{
 			StartBoss ();
 		}
@@ -79,7 +79,7 @@ public class TurtleBoss : MonoBehaviour
 	{
 		if(!activated && other.CompareTag("Player"))
 		{
-			isInCinmeratic = true;
+			isInCinematic = true;
 
 			player.GetComponent< PlayerController > ().StopVelocity ();
 			player.position = transform.position + new Vector3 (0f, 50f, 0f);
@@ -171,8 +171,8 @@ public class TurtleBoss : MonoBehaviour
 
 	void StartBoss()
 	{
-		// Turn on cameracontroller in focus mode and reset the isincinamtic bool
-		isInCinmeratic = false;
+		// Turn on cameracontroller in focus mode and reset the isInCinematic bool
+		isInCinematic = false;
 		Camera.main.GetComponent< CameraController > ().mode = CameraController.CameraMode.Focus;
 		transform.GetChild (1).GetComponent <BoxCollider> ().enabled = true;
 		activated = true;

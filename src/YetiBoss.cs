@@ -5,7 +5,7 @@ public class YetiBoss : MonoBehaviour
 {
 	[HideInInspector]
 	public bool activated;
-	bool paused,isInCinmeratic;
+	bool paused,isInCinematic;
 	byte currentAttack,sequenceIndex;
 	Coroutine lastRoutine;
 	byte health = 3;
@@ -38,7 +38,7 @@ public class YetiBoss : MonoBehaviour
 
 	void Update()
 	{
-		if(isInCinmeratic && !CinematicManager.instance.isRunning)
+		if(isInCinematic && !CinematicManager.instance.isRunning)
 		{
 			StartBoss ();
 		}
@@ -67,7 +67,7 @@ public class YetiBoss : MonoBehaviour
 	{
 		if(!activated && other.CompareTag("Player"))
 		{
-			isInCinmeratic = true;
+			isInCinematic = true;
 			transform.GetChild (0).localScale = Vector3.one;
 
 			PlayerController.playerT.GetComponent< PlayerController > ().StopVelocity ();
@@ -122,8 +122,8 @@ public class YetiBoss : MonoBehaviour
 	// YETI BOSS
 	void StartBoss()
 	{
-		// Turn on cameracontroller in focus mode and reset the isincinamtic bool
-		isInCinmeratic = false;
+		// Turn on cameracontroller in focus mode and reset the isInCinematic bool
+		isInCinematic = false;
 		Camera.main.GetComponent< CameraController > ().mode = CameraController.CameraMode.FixedFocus;
 		Camera.main.transform.position = transform.Find ("Focus Point").position;
 		transform.GetChild (1).GetComponent <BoxCollider> ().enabled = true;
