@@ -40,8 +40,8 @@ public class BearCage : MonoBehaviour
 				endScreen.gameObject.SetActive(true);
 				endScreen.GetChild(0).GetComponent<Text>().text = "You freed " + HubManager.bearNames[bearID] + " !";
 				endScreen.GetChild(1).GetComponent<Text>().text = "Time : " + GameManager.SecondToTime(GameManager.timer);
-				int temp = GameManager.timer - HubManager.goldTimes[bearID];
-				endScreen.GetChild(2).GetComponent<Text>().text = "Gold Time : " + GameManager.SecondToTime(HubManager.goldTimes[bearID]) + " (" + (temp < 0 ? "-" : "+") + GameManager.SecondToTime(Mathf.Abs(temp)) + ")";
+				int timeDifference = GameManager.timer - HubManager.goldTimes[bearID];
+				endScreen.GetChild(2).GetComponent<Text>().text = "Gold Time : " + GameManager.SecondToTime(HubManager.goldTimes[bearID]) + " (" + (timeDifference < 0 ? "-" : "+") + GameManager.SecondToTime(Mathf.Abs(timeDifference)) + ")";
 				endScreen.GetChild(3).GetComponent<Text>().text = "Coin collected : " + GameManager.coinCount;
 
 				CinematicManager.instance.StartCinematic(new Cinematic(string.Empty, transform.position + transform.rotation * new Vector3(0, 3, 6), (transform.rotation * Quaternion.Euler(20, 180, 0)).eulerAngles, CameraController.CameraMode.Wait, 99999, string.Empty));

@@ -33,13 +33,13 @@ public class LanguageManager : MonoBehaviour
         doc.LoadXml(textAsset.text);
         lang.Clear();
 
-        XmlNode rootNod = doc.DocumentElement;
-        if (rootNod != null)
+        XmlNode rootNode = doc.DocumentElement;
+        if (rootNode != null)
         {
             // Each child element adds one entry from its key attribute, with /n turned into a line
             // break. A key repeated within one file makes Add throw.
-            foreach (XmlElement xmln in rootNod)
-                lang.Add(xmln.GetAttribute("key"), xmln.InnerText.Replace("/n", "\n"));
+            foreach (XmlElement element in rootNode)
+                lang.Add(element.GetAttribute("key"), element.InnerText.Replace("/n", "\n"));
         }
 
         if (language != "english")
@@ -48,13 +48,13 @@ public class LanguageManager : MonoBehaviour
             TextAsset textAsset2 = (TextAsset)Resources.Load("Languages/english");
             doc2.LoadXml(textAsset2.text);
 
-            XmlNode rootNod2 = doc2.DocumentElement;
-            if (rootNod2 != null)
+            XmlNode rootNode2 = doc2.DocumentElement;
+            if (rootNode2 != null)
             {
-                foreach (XmlElement xmln in rootNod2)
+                foreach (XmlElement element in rootNode2)
                 {
-                    if (!lang.ContainsKey(xmln.GetAttribute("key")))
-                        lang.Add(xmln.GetAttribute("key"), xmln.InnerText.Replace("/n", "\n"));
+                    if (!lang.ContainsKey(element.GetAttribute("key")))
+                        lang.Add(element.GetAttribute("key"), element.InnerText.Replace("/n", "\n"));
                 }
             }
         }

@@ -38,7 +38,7 @@ public class PlayerController : MonoBehaviour
     [HideInInspector] public int currentKey = -1;
     private Vector2 waterMovement;
     public GameObject attackTrigger, waterSplashFX;
-    private Slider oxygenIndicatior;
+    private Slider oxygenIndicator;
     private Animator anim;
     private Transform healthIndicator;
     private Transform lastEnemy;
@@ -61,10 +61,10 @@ public class PlayerController : MonoBehaviour
     void Start()
     {
         healthIndicator = GameObject.Find("GameManager/Canvas/Player UI/Health").transform;
-        oxygenIndicatior = GameObject.Find("GameManager/Canvas/Player UI/Oxygen").GetComponent<Slider>();
-        oxygenIndicatior.maxValue = oxygen;
-        oxygenIndicatior.value = oxygen;
-        oxygenIndicatior.gameObject.SetActive(false);
+        oxygenIndicator = GameObject.Find("GameManager/Canvas/Player UI/Oxygen").GetComponent<Slider>();
+        oxygenIndicator.maxValue = oxygen;
+        oxygenIndicator.value = oxygen;
+        oxygenIndicator.gameObject.SetActive(false);
         ChangePlayerState(PlayerState.Normal);
         playerMaterial.color = Color.white;
         Physics.IgnoreLayerCollision(8, 8, false);
@@ -193,7 +193,7 @@ public class PlayerController : MonoBehaviour
                 GameObject s = Instantiate(damageSound, transform.position, Quaternion.identity);
                 s.GetComponent<AutoDestroy>().SoundFX(120, 140);
             }
-            oxygenIndicatior.value = oxygen;
+            oxygenIndicator.value = oxygen;
     
 
         }
@@ -218,7 +218,7 @@ public class PlayerController : MonoBehaviour
             }
 
             // Oxygen
-            if (oxygen < oxygenIndicatior.maxValue) { oxygen += Time.deltaTime * 8; oxygenIndicatior.value = oxygen; }
+            if (oxygen < oxygenIndicator.maxValue) { oxygen += Time.deltaTime * 8; oxygenIndicator.value = oxygen; }
 
             // Sons de nage
             if ((transform.position - lastFootstepPos).sqrMagnitude > 12f)
@@ -468,8 +468,8 @@ public class PlayerController : MonoBehaviour
             transform.position = new Vector3(transform.position.x, waterLevel, transform.position.z);
             anim.SetInteger("jump", 0);
             ChangePlayerState(PlayerState.Swimming);
-            oxygen = oxygenIndicatior.maxValue;
-            oxygenIndicatior.value = oxygen;
+            oxygen = oxygenIndicator.maxValue;
+            oxygenIndicator.value = oxygen;
             GameObject s = Instantiate(waterSplashFX, new Vector3(transform.position.x, waterLevel + 0.01f, transform.position.z), Quaternion.identity);
             s.GetComponent<AutoDestroy>().SoundFX(90, 110);
         }
@@ -482,7 +482,7 @@ public class PlayerController : MonoBehaviour
         canAttack = false;
         doubleJumped = true;
         anim.SetBool("swimming", waterObject != null);
-        oxygenIndicatior.gameObject.SetActive(waterObject != null);
+        oxygenIndicator.gameObject.SetActive(waterObject != null);
     }
 
     IEnumerator SwimAnimation()
@@ -502,7 +502,7 @@ public class PlayerController : MonoBehaviour
             other.GetComponent<Collectible>().Collect();
             health++;
             UpdateHealth();
-            if (playerState == PlayerState.Underwater) { oxygen += 3f; if (oxygen > oxygenIndicatior.maxValue) oxygen = oxygenIndicatior.maxValue; oxygenIndicatior.value = oxygen; }
+            if (playerState == PlayerState.Underwater) { oxygen += 3f; if (oxygen > oxygenIndicator.maxValue) oxygen = oxygenIndicator.maxValue; oxygenIndicator.value = oxygen; }
         }
         // Enemy
         else if (other.CompareTag("Enemy")) other.GetComponent<Enemy>().HitByPlayer();

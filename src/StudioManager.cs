@@ -141,12 +141,12 @@ public class StudioManager : MonoBehaviour
 
 	public void SetCosmetic(int id)
 	{
-		int idd = id == -1 ? 0 : CosmeticsManager.cosmeticList[id].unlockId;
+		int unlockId = id == -1 ? 0 : CosmeticsManager.cosmeticList[id].unlockId;
 
 		string[] type = new string[] { "cosmeticHead", "cosmeticBody", "cosmeticSkin", "cosmeticShicka" };
-		PlayerPrefs.SetInt(type[currentTab], idd);
+		PlayerPrefs.SetInt(type[currentTab], unlockId);
 
-		PlayerController.playerT.GetComponent<PlayerController>().DisplayCosmetic(idd, (Cosmetic.CosmeticType)currentTab);
+		PlayerController.playerT.GetComponent<PlayerController>().DisplayCosmetic(unlockId, (Cosmetic.CosmeticType)currentTab);
 	}
 
 
