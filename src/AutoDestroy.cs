@@ -15,6 +15,6 @@ public class AutoDestroy : MonoBehaviour
 
     public void SoundFX(byte min, byte max)
     {
-        GetComponent<AudioSource>().pitch = Random.Range(min, max) * 1f / 100f;
+        GetComponent<AudioSource>().pitch = Random.Range(min, max) / 100f;
     }
 }

@@ -54,7 +54,7 @@ public class BearCage : MonoBehaviour
 
 				if (GameManager.coinCount > PlayerPrefs.GetInt(GetBestCoinsPrefName(), 0))
 				{
-					PlayerPrefs.SetInt(GetBestCoinsPrefName(), (int)GameManager.coinCount);
+					PlayerPrefs.SetInt(GetBestCoinsPrefName(), GameManager.coinCount);
 					endScreen.GetChild(3).GetComponent<Text>().text += " (new best !)";
 				}
 

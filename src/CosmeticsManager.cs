@@ -47,7 +47,7 @@ public class CosmeticsManager : MonoBehaviour {
 		cosmeticList[33] = new Cosmetic(34, "Red shirt", "shirt", "Red Shirt", Cosmetic.CosmeticType.Body, Cosmetic.Rarity.Common, true);
 
 
-		cosmeticList = cosmeticList.OrderBy<Cosmetic, Cosmetic.CosmeticType>(t => t.type).ThenBy<Cosmetic, Cosmetic.Rarity>(t => t.rarity).ThenBy<Cosmetic, string>(t => t.name).ToArray<Cosmetic>();
+		cosmeticList = cosmeticList.OrderBy(t => t.type).ThenBy(t => t.rarity).ThenBy(t => t.name).ToArray();
 
 		defaultSkin = Resources.Load("Player") as Material;
 		defaultShicka = Resources.Load("Shicka") as Material;

@@ -90,7 +90,7 @@ public class HubManager : MonoBehaviour
                 if (goldTimes[id] >= PlayerPrefs.GetInt("bestTime" + id) && PlayerPrefs.GetInt("bestTime" + id) != 0)
                 {
                     Vector3 pos = trophies[i].rotation * new Vector3((Mathf.Cos(space / 2 + j * space) * 3), 0, Mathf.Sin(space / 2 + j * space) * 3) + trophies[i].position;
-                    GameObject newObj = Instantiate(trophy, pos, Quaternion.LookRotation(pos - trophies[i].position, Vector3.up), trophies[i]);
+                    Instantiate(trophy, pos, Quaternion.LookRotation(pos - trophies[i].position, Vector3.up), trophies[i]);
                 }
             }
         }

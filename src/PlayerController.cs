@@ -561,7 +561,7 @@ public class PlayerController : MonoBehaviour
         }
         int maxHealth = doubleLife ? 6 : 3;
         health = health < maxHealth ? health : maxHealth;
-        healthIndicator.GetChild(0).GetComponent<Image>().fillAmount = (float)health / (float)maxHealth;
+        healthIndicator.GetChild(0).GetComponent<Image>().fillAmount = (float)health / maxHealth;
         healthIndicator.GetChild(1).GetComponent<Text>().text = health.ToString();
     }
 
@@ -587,12 +587,12 @@ public class PlayerController : MonoBehaviour
     }
     void ReloadScene()
     {
-        if ((int)GameManager.coinCount > PlayerPrefs.GetInt("bestCoins", 0)) PlayerPrefs.SetInt("bestCoins", (int)GameManager.coinCount);
+        if (GameManager.coinCount > PlayerPrefs.GetInt("bestCoins", 0)) PlayerPrefs.SetInt("bestCoins", GameManager.coinCount);
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
     void EndGame()
     {
-        if ((int)GameManager.coinCount > PlayerPrefs.GetInt("bestCoins", 0)) PlayerPrefs.SetInt("bestCoins", (int)GameManager.coinCount);
+        if (GameManager.coinCount > PlayerPrefs.GetInt("bestCoins", 0)) PlayerPrefs.SetInt("bestCoins", GameManager.coinCount);
         SceneManager.LoadScene("hub");
     }
 

@@ -135,7 +135,7 @@ public class TurtleBoss : MonoBehaviour
 		transform.GetChild (1).GetComponent <BoxCollider> ().enabled = false;
 
 		Camera.main.GetComponent<CameraController> ().ShakeScreen ();
-		yield return new WaitForSeconds ((float)stunTime);
+		yield return new WaitForSeconds (stunTime);
 		StartCoroutine ("EndStun");
 	}
 
